@@ -1,0 +1,152 @@
+using FiscalDrive.Helpers;
+using FiscalDrive.Shared.Components;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+
+namespace FiscalDrive.Shared.MyInputSelect
+{
+    // A type-ahead select: the typed text goes to OnInputt, which refreshes SelectOptions; a chosen
+    // option shows its Value and hands its Key, as a string, to SelectedOptionChanged.
+    public class MyInputSelect : ComponentBase
+    {
+        [Parameter]
+        public string Label { get; set; }
+        [Parameter]
+        public string LabelStyle { get; set; }
+        [Parameter]
+        public string Placeholder { get; set; }
+        [Parameter]
+        public string Value { get; set; }
+        [Parameter]
+        public List<SelectOptions> SelectOptions { get; set; } = new List<SelectOptions>();
+        [Parameter]
+        public EventCallback<string> OnInputt { get; set; }
+        [Parameter]
+        public EventCallback<string> SelectedOptionChanged { get; set; }
+        [Parameter]
+        public bool Clearable { get; set; }
+        [Parameter]
+        public bool Loading { get; set; }
+        [Parameter]
+        public bool Disabled { get; set; }
+        [Parameter]
+        public bool isError { get; set; }
+        [Parameter]
+        public bool FloatingDrop { get; set; }
+        [Parameter]
+        public string DropHeight { get; set; } = "300px";
+        [Parameter]
+        public string DropStyle { get; set; }
+        [Parameter]
+        public bool ParentNotRelative { get; set; }
+        [Parameter]
+        public bool Eleveation { get; set; }
+        [Parameter]
+        public string IconWrapperStyle { get; set; }
+        [Parameter]
+        public string WrapperStyle { get; set; }
+        [Parameter]
+        public RenderFragment FooterData { get; set; }
+
+        private string text = "";
+        private string shownValue;
+        private bool open;
+
+        protected override void OnParametersSet()
+        {
+            if (Value != shownValue)
+            {
+                shownValue = Value;
+                text = Value ?? "";
+            }
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenElement(0, "div");
+            builder.AddAttribute(1, "class", "my-input-select");
+            builder.AddAttribute(2, "style", (ParentNotRelative ? "" : "position:relative; ") + WrapperStyle);
+            builder.OpenElement(3, "span");
+            builder.AddAttribute(4, "class", "input-label");
+            builder.AddAttribute(5, "style", LabelStyle);
+            builder.AddContent(6, Label);
+            builder.CloseElement();
+
+            builder.OpenElement(7, "div");
+            builder.AddAttribute(8, "class", $"my-input{(Eleveation ? " elevation" : "")}{(isError ? " error" : "")}{(Disabled ? " disabled" : "")}");
+            builder.OpenElement(9, "input");
+            builder.AddAttribute(10, "value", text);
+            builder.AddAttribute(11, "placeholder", Placeholder);
+            builder.AddAttribute(12, "disabled", Disabled);
+            builder.AddAttribute(13, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => open = true));
+            builder.AddAttribute(14, "onblur", EventCallback.Factory.Create<FocusEventArgs>(this, () => open = false));
+            builder.AddAttribute(15, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, OnInput));
+            builder.CloseElement();
+            builder.OpenElement(16, "span");
+            builder.AddAttribute(17, "class", "select-icons");
+            builder.AddAttribute(18, "style", IconWrapperStyle);
+            builder.OpenComponent<MyLoader>(19);
+            builder.AddAttribute(20, "Loading", Loading);
+            builder.AddAttribute(21, "LoaderHW", "18px");
+            builder.AddAttribute(22, "CircleHW", "0.4rem");
+            builder.CloseComponent();
+            if (Clearable && !string.IsNullOrEmpty(text) && !Disabled)
+            {
+                builder.OpenElement(23, "span");
+                builder.AddAttribute(24, "class", "select-clear");
+                builder.AddAttribute(25, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Clear));
+                builder.AddContent(26, "✕");
+                builder.CloseElement();
+            }
+            builder.CloseElement();
+            builder.CloseElement();
+
+            if (open && !Disabled)
+            {
+                // A press inside the list keeps the focus in the input, so the list stays open for it.
+                builder.OpenElement(27, "div");
+                builder.AddAttribute(28, "class", "my-input-select-drop");
+                builder.AddAttribute(29, "style", $"{(FloatingDrop ? "position:absolute; z-index:10;" : "")} max-height:{DropHeight}; {DropStyle}");
+                builder.AddEventPreventDefaultAttribute(31, "onmousedown", true);
+                foreach (var option in SelectOptions ?? new List<SelectOptions>())
+                {
+                    builder.OpenElement(32, "div");
+                    builder.AddAttribute(33, "class", option.Value?.ToString() == text ? "select-option selected" : "select-option");
+                    builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Choose(option)));
+                    builder.AddContent(35, option.Value);
+                    builder.CloseElement();
+                }
+                if (SelectOptions == null || SelectOptions.Count == 0)
+                {
+                    builder.OpenComponent<MyEmpty>(36);
+                    builder.CloseComponent();
+                }
+                builder.AddContent(37, FooterData);
+                builder.CloseElement();
+            }
+            builder.CloseElement();
+        }
+
+        private async Task OnInput(ChangeEventArgs e)
+        {
+            text = e.Value?.ToString() ?? "";
+            open = true;
+            await OnInputt.InvokeAsync(text);
+        }
+
+        private async Task Choose(SelectOptions option)
+        {
+            text = option.Value?.ToString() ?? "";
+            open = false;
+            await SelectedOptionChanged.InvokeAsync(option.Key?.ToString());
+        }
+
+        private async Task Clear()
+        {
+            text = "";
+            await SelectedOptionChanged.InvokeAsync("");
+            await OnInputt.InvokeAsync("");
+        }
+    }
+}
