@@ -115,7 +115,6 @@ namespace FiscalDrive.Shared.Drivers
             request.pageSize = _pagination.pageSize;
             paginationChanged = true;
             await GetDrivers("");
-            currentPage++;
 
             StateHasChanged();
         }

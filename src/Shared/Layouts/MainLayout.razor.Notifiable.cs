@@ -47,7 +47,7 @@ namespace FiscalDrive.Shared.Layouts
         }
         public void HandleNotify(FromMyModal from)
         {
-            if (from == FromMyModal.AddNewDriver || from == FromMyModal.ReplaceDriver)
+            if (from == FromMyModal.AddNewDriver || from == FromMyModal.ReplaceDriver || from == FromMyModal.RegisterDriver)
             {
                 NotifyDrivers?.Invoke();
             }
