@@ -1,3 +1,4 @@
+using AngleSharp.Dom;
 using Bunit;
 using CostumAuthBlazorServer.Services;
 using FiscalApi;
@@ -8,6 +9,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -50,6 +52,27 @@ public abstract class AppTest : BunitContext
 
     protected static string[] Column(IRenderedComponent<Routes> app, int index) =>
         app.FindAll(".page-content tbody tr").Select(r => r.Children[index].TextContent).ToArray();
+
+    protected static IElement Tab(IRenderedComponent<Routes> app, string label) =>
+        app.FindAll(".my-tab-item").First(t => t.FirstChild?.TextContent == label);
+
+    // Waits for the page to show these rows with its driver types and counts loaded.
+    protected static void Shows(IRenderedComponent<Routes> app, params string[] terminals) => app.WaitForAssertion(() =>
+    {
+        Assert.Equal(terminals, Column(app, 4));
+        Assert.Empty(app.FindAll(".my-tab-item.disabled"));
+        Assert.Contains(app.FindAll(".my-tab-item"), t => t.TextContent == "TERMINAL");
+        Assert.NotEqual("0", app.Find(".my-tab-note").TextContent);
+    });
+
+    protected static void Click(IRenderedComponent<Routes> app, string tab, params string[] terminals)
+    {
+        Do(app, () => Tab(app, tab).Click());
+        Shows(app, terminals);
+    }
+
+    // Acts once the element is found in the latest render: a render between finding and acting retries.
+    protected static void Do(IRenderedComponent<Routes> app, Action action) => app.WaitForAssertion(action);
 
     // The notifications that reached the browser, "kind: text".
     protected string[] Notifications() => JSInterop.Invocations["showNotification"]

@@ -1,4 +1,3 @@
-using AngleSharp.Dom;
 using Bunit;
 using FiscalDrive.DTO.CommonModels;
 using FiscalDrive.Models.Enums;
@@ -10,24 +9,6 @@ namespace FiscalDrive.Tests;
 
 public class DriversPageTests : AppTest
 {
-    private static IElement Tab(IRenderedComponent<Routes> app, string label) =>
-        app.FindAll(".my-tab-item").First(t => t.FirstChild?.TextContent == label);
-
-    // Waits for the page to show these rows with its driver types and counts loaded.
-    private static void Shows(IRenderedComponent<Routes> app, params string[] terminals) => app.WaitForAssertion(() =>
-    {
-        Assert.Equal(terminals, Column(app, 4));
-        Assert.Empty(app.FindAll(".my-tab-item.disabled"));
-        Assert.Contains(app.FindAll(".my-tab-item"), t => t.TextContent == "TERMINAL");
-        Assert.NotEqual("0", app.Find(".my-tab-note").TextContent);
-    });
-
-    private static void Click(IRenderedComponent<Routes> app, string tab, params string[] terminals)
-    {
-        Tab(app, tab).Click();
-        Shows(app, terminals);
-    }
-
     [Fact]
     public async Task Status_tabs_list_their_drivers_with_the_counts_of_driver_stat()
     {
@@ -93,11 +74,11 @@ public class DriversPageTests : AppTest
 
         app.Find(".my-input-select input").Input("Вект");
         app.WaitForAssertion(() => Assert.Equal(new[] { "ООО Вектор" }, app.FindAll(".select-option").Select(o => o.TextContent)));
-        app.Find(".select-option").Click();
+        Do(app, () => app.Find(".select-option").Click());
         app.WaitForAssertion(() => Assert.Equal(new[] { "T-2003", "T-2004" }, Column(app, 4)));
         Assert.Equal("ООО Вектор", app.Find(".my-input-select input").GetAttribute("value"));
 
-        app.Find(".select-clear").Click();
+        Do(app, () => app.Find(".select-clear").Click());
         app.WaitForAssertion(() => Assert.Equal(new[] { "T-2001", "T-2002", "T-2003", "T-2004", "T-2005" }, Column(app, 4)));
     }
 
@@ -111,7 +92,7 @@ public class DriversPageTests : AppTest
         Shows(app, "T-1001", "T-1002", "T-1003", "P-0", "P-1", "P-2", "P-3", "P-4", "P-5", "P-6");
         Assert.Equal("1", app.Find(".page.active").TextContent);
 
-        app.FindAll(".page").First(p => p.TextContent == "2").Click();
+        Do(app, () => app.FindAll(".page").First(p => p.TextContent == "2").Click());
 
         app.WaitForAssertion(() => Assert.Equal(new[] { "P-7", "P-8" }, Column(app, 4)));
         Assert.Equal("2", app.Find(".page.active").TextContent);
