@@ -80,23 +80,24 @@ namespace FiscalDrive.Shared.MyInputSelect
             builder.AddAttribute(11, "placeholder", Placeholder);
             builder.AddAttribute(12, "disabled", Disabled);
             builder.AddAttribute(13, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, () => open = true));
-            builder.AddAttribute(14, "onblur", EventCallback.Factory.Create<FocusEventArgs>(this, () => open = false));
-            builder.AddAttribute(15, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, OnInput));
+            builder.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => open = true));
+            builder.AddAttribute(15, "onblur", EventCallback.Factory.Create<FocusEventArgs>(this, () => open = false));
+            builder.AddAttribute(16, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, OnInput));
             builder.CloseElement();
-            builder.OpenElement(16, "span");
-            builder.AddAttribute(17, "class", "select-icons");
-            builder.AddAttribute(18, "style", IconWrapperStyle);
-            builder.OpenComponent<MyLoader>(19);
-            builder.AddAttribute(20, "Loading", Loading);
-            builder.AddAttribute(21, "LoaderHW", "18px");
-            builder.AddAttribute(22, "CircleHW", "0.4rem");
+            builder.OpenElement(17, "span");
+            builder.AddAttribute(18, "class", "select-icons");
+            builder.AddAttribute(19, "style", IconWrapperStyle);
+            builder.OpenComponent<MyLoader>(20);
+            builder.AddAttribute(21, "Loading", Loading);
+            builder.AddAttribute(22, "LoaderHW", "18px");
+            builder.AddAttribute(23, "CircleHW", "0.4rem");
             builder.CloseComponent();
             if (Clearable && !string.IsNullOrEmpty(text) && !Disabled)
             {
-                builder.OpenElement(23, "span");
-                builder.AddAttribute(24, "class", "select-clear");
-                builder.AddAttribute(25, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Clear));
-                builder.AddContent(26, "✕");
+                builder.OpenElement(24, "span");
+                builder.AddAttribute(25, "class", "select-clear");
+                builder.AddAttribute(26, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Clear));
+                builder.AddContent(27, "✕");
                 builder.CloseElement();
             }
             builder.CloseElement();
@@ -105,24 +106,24 @@ namespace FiscalDrive.Shared.MyInputSelect
             if (open && !Disabled)
             {
                 // A press inside the list keeps the focus in the input, so the list stays open for it.
-                builder.OpenElement(27, "div");
-                builder.AddAttribute(28, "class", "my-input-select-drop");
-                builder.AddAttribute(29, "style", $"{(FloatingDrop ? "position:absolute; z-index:10;" : "")} max-height:{DropHeight}; {DropStyle}");
-                builder.AddEventPreventDefaultAttribute(31, "onmousedown", true);
+                builder.OpenElement(28, "div");
+                builder.AddAttribute(29, "class", "my-input-select-drop");
+                builder.AddAttribute(30, "style", $"{(FloatingDrop ? "position:absolute; z-index:10;" : "")} max-height:{DropHeight}; {DropStyle}");
+                builder.AddEventPreventDefaultAttribute(32, "onmousedown", true);
                 foreach (var option in SelectOptions ?? new List<SelectOptions>())
                 {
-                    builder.OpenElement(32, "div");
-                    builder.AddAttribute(33, "class", option.Value?.ToString() == text ? "select-option selected" : "select-option");
-                    builder.AddAttribute(34, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Choose(option)));
-                    builder.AddContent(35, option.Value);
+                    builder.OpenElement(33, "div");
+                    builder.AddAttribute(34, "class", option.Value?.ToString() == text ? "select-option selected" : "select-option");
+                    builder.AddAttribute(35, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Choose(option)));
+                    builder.AddContent(36, option.Value);
                     builder.CloseElement();
                 }
                 if (SelectOptions == null || SelectOptions.Count == 0)
                 {
-                    builder.OpenComponent<MyEmpty>(36);
+                    builder.OpenComponent<MyEmpty>(37);
                     builder.CloseComponent();
                 }
-                builder.AddContent(37, FooterData);
+                builder.AddContent(38, FooterData);
                 builder.CloseElement();
             }
             builder.CloseElement();
