@@ -9,6 +9,8 @@ namespace FiscalDrive.Shared.Layouts
         private static readonly (string Href, string Label)[] Links =
         {
             ("drivers", "Драйверы"),
+            ("companies", "Компании"),
+            ("brands", "Бренды"),
             ("dashboard", "Дашборд")
         };
 
