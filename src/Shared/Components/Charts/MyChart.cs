@@ -59,33 +59,36 @@ namespace FiscalDrive.Shared.Components.Charts
                 builder.OpenElement(5, "path");
                 builder.AddAttribute(6, "d", Slice(start, end));
                 builder.AddAttribute(7, "style", $"fill:{colors[i % colors.Length]}");
+                builder.OpenElement(8, "title");
+                builder.AddContent(9, values[i]);
+                builder.CloseElement();
                 builder.CloseElement();
                 start = end;
             }
             if (drawnType == ChartType.Doughnut)
             {
-                builder.OpenElement(8, "circle");
-                builder.AddAttribute(9, "r", "0.6");
-                builder.AddAttribute(10, "style", "fill:white");
+                builder.OpenElement(10, "circle");
+                builder.AddAttribute(11, "r", "0.6");
+                builder.AddAttribute(12, "style", "fill:white");
                 builder.CloseElement();
-                builder.OpenElement(11, "text");
-                builder.AddAttribute(12, "class", "my-chart-value");
-                builder.AddAttribute(13, "text-anchor", "middle");
-                builder.AddAttribute(14, "dominant-baseline", "middle");
-                builder.AddContent(15, Value);
+                builder.OpenElement(13, "text");
+                builder.AddAttribute(14, "class", "my-chart-value");
+                builder.AddAttribute(15, "text-anchor", "middle");
+                builder.AddAttribute(16, "dominant-baseline", "middle");
+                builder.AddContent(17, Value);
                 builder.CloseElement();
             }
             builder.CloseElement();
 
-            builder.OpenElement(16, "ul");
-            builder.AddAttribute(17, "class", "my-chart-legend");
+            builder.OpenElement(18, "ul");
+            builder.AddAttribute(19, "class", "my-chart-legend");
             for (int i = 0; i < (ChartData?.XData?.Count ?? 0); i++)
             {
-                builder.OpenElement(18, "li");
-                builder.OpenElement(19, "i");
-                builder.AddAttribute(20, "style", $"background:{colors[i % colors.Length]}");
+                builder.OpenElement(20, "li");
+                builder.OpenElement(21, "i");
+                builder.AddAttribute(22, "style", $"background:{colors[i % colors.Length]}");
                 builder.CloseElement();
-                builder.AddContent(21, ChartData.XData[i]);
+                builder.AddContent(23, ChartData.XData[i]);
                 builder.CloseElement();
             }
             builder.CloseElement();
