@@ -23,6 +23,7 @@ public abstract class AppTest : BunitContext
 
     protected AppTest()
     {
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         Api = FiscalApiHost.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
         Api.StartAsync().GetAwaiter().GetResult();
         MyUrl.Url = MyUrl.Url2 = Api.Urls.First();

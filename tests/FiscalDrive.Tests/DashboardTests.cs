@@ -35,6 +35,7 @@ public class DashboardTests : AppTest
         Shows(app, "T-1001", "T-1002", "T-1003");
         Click(app, "Активные", "T-2001", "T-2002", "T-2003", "T-2004", "T-2005");
         Do(app, () => app.FindAll(".page-content tbody tr")[1].DoubleClick());
+        app.WaitForAssertion(() => Assert.Equal("T-2002", app.FindAll(".my-modal .my-input-wrapper input")[1].GetAttribute("value")));
         Do(app, () => app.FindAll(".my-modal-footer button").First(b => b.TextContent.Trim() == "Удалить").Click());
         Shows(app, "T-2001", "T-2003", "T-2004", "T-2005");
 
