@@ -76,32 +76,29 @@ namespace FiscalDrive.Shared.Components
             CloseModal.InvokeAsync((from, isNeedToHandleNotify));
         }
 
-        public static bool ValidateDriverModel(DriverPostSaveRequest model)
-        {
-            isInvalid[ValidationKeys.driverName] = string.IsNullOrWhiteSpace(model.driverName);
-            isInvalid[ValidationKeys.driverTerminalID] = string.IsNullOrWhiteSpace(model.terminalId);
-            isInvalid[ValidationKeys.driverFiscalSn] = model.driverType != "TERMINAL" && string.IsNullOrWhiteSpace(model.fiscalSn);
-            isInvalid[ValidationKeys.driverInn] = string.IsNullOrWhiteSpace(model.inn);
-            isInvalid[ValidationKeys.driverBrand] = string.IsNullOrWhiteSpace(model.brandName);
-            return !(isInvalid[ValidationKeys.driverName] || isInvalid[ValidationKeys.driverTerminalID] || isInvalid[ValidationKeys.driverFiscalSn]
-                || isInvalid[ValidationKeys.driverInn] || isInvalid[ValidationKeys.driverBrand]);
-        }
+        public static bool ValidateDriverModel(DriverPostSaveRequest model) => Mark(
+            (ValidationKeys.driverName, string.IsNullOrWhiteSpace(model.driverName)),
+            (ValidationKeys.driverTerminalID, string.IsNullOrWhiteSpace(model.terminalId)),
+            (ValidationKeys.driverFiscalSn, model.driverType != "TERMINAL" && string.IsNullOrWhiteSpace(model.fiscalSn)),
+            (ValidationKeys.driverInn, string.IsNullOrWhiteSpace(model.inn)),
+            (ValidationKeys.driverBrand, string.IsNullOrWhiteSpace(model.brandName)));
 
-        public static bool ValidateCompanyModel(CompanyPostRequest model)
-        {
-            isInvalid[ValidationKeys.CompanyINN] = model.inn == null || model.inn.Length != 9 || !model.inn.All(char.IsDigit);
-            isInvalid[ValidationKeys.CompanyName] = string.IsNullOrWhiteSpace(model.companyName);
-            isInvalid[ValidationKeys.CompanyAddress] = string.IsNullOrWhiteSpace(model.address);
-            isInvalid[ValidationKeys.CompanytimeOffline] = model.timeOffline < 0;
-            return !(isInvalid[ValidationKeys.CompanyINN] || isInvalid[ValidationKeys.CompanyName] || isInvalid[ValidationKeys.CompanyAddress]
-                || isInvalid[ValidationKeys.CompanytimeOffline]);
-        }
+        public static bool ValidateCompanyModel(CompanyPostRequest model) => Mark(
+            (ValidationKeys.CompanyINN, model.inn == null || model.inn.Length != 9 || !model.inn.All(char.IsDigit)),
+            (ValidationKeys.CompanyName, string.IsNullOrWhiteSpace(model.companyName)),
+            (ValidationKeys.CompanyAddress, string.IsNullOrWhiteSpace(model.address)),
+            (ValidationKeys.CompanytimeOffline, model.timeOffline < 0));
 
-        public static bool ValidateBrand(BrandSave model)
+        public static bool ValidateBrand(BrandSave model) => Mark(
+            (ValidationKeys.brandName, string.IsNullOrWhiteSpace(model.brandName)),
+            (ValidationKeys.brandINN, model.inn == null || !model.inn.Any(inn => !string.IsNullOrEmpty(inn))));
+
+        // Marks each field by its rule; the form is valid when no field is marked.
+        private static bool Mark(params (ValidationKeys key, bool invalid)[] rules)
         {
-            isInvalid[ValidationKeys.brandName] = string.IsNullOrWhiteSpace(model.brandName);
-            isInvalid[ValidationKeys.brandINN] = model.inn == null || !model.inn.Any(inn => !string.IsNullOrEmpty(inn));
-            return !(isInvalid[ValidationKeys.brandName] || isInvalid[ValidationKeys.brandINN]);
+            foreach (var (key, invalid) in rules)
+                isInvalid[key] = invalid;
+            return !rules.Any(rule => rule.invalid);
         }
     }
 }
