@@ -3,6 +3,8 @@ using FiscalDrive.DTO.CommonModels;
 using FiscalDrive.Models.Enums;
 using FiscalDrive.Services;
 using FiscalDrive.Services.ApiServices;
+using FiscalDrive.Shared.Layouts;
+using Microsoft.AspNetCore.Components;
 using Xunit;
 
 namespace FiscalDrive.Tests;
@@ -113,6 +115,27 @@ public class DriversPageTests : AppTest
         Assert.Equal(Tabs.Expiring, expiring.List[0].FromTab);
         Assert.Equal($"POST {Api.Urls.First()}/drivers/list-new", Calls[^2]);
         Assert.Equal($"POST {FiscalDrive.Helpers.ApiHelpers.MyUrl.Url2}/drivers/TERMINAL/list-expiring/306654321", Calls[^1]);
+    }
+
+    [Fact]
+    public async Task A_table_that_was_left_no_longer_reloads_on_a_change()
+    {
+        var app = await OpenPage("/drivers");
+        Shows(app, "T-1001", "T-1002", "T-1003");
+        foreach (var uri in new[] { "/companies", "/brands" })
+        {
+            Get<NavigationManager>().NavigateTo(uri);
+            app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll(".page-content tbody tr")));
+        }
+        Get<NavigationManager>().NavigateTo("/drivers");
+        Shows(app, "T-1001", "T-1002", "T-1003");
+        var layout = app.FindComponent<MainLayout>().Instance;
+        Calls.Clear();
+
+        foreach (var modal in new[] { FromMyModal.AddNewCompany, FromMyModal.BrandModal, FromMyModal.AddNewDriver })
+            await app.InvokeAsync(() => layout.Close((modal, true)));
+
+        Assert.Equal(new[] { "/drivers/list-new" }, Calls.Where(c => c.Contains("/list")).Select(c => new Uri(c.Split(' ')[1]).AbsolutePath));
     }
 
     // The second API address names the same stand-in by another host name, to tell the two apart.

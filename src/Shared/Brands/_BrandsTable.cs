@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 namespace FiscalDrive.Shared.Brands;
 
 // The brands, in _CompanyTable's form: a double-click opens _BrandsModal with the brand.
-public class _BrandsTable : ComponentHelper
+public class _BrandsTable : ComponentHelper, IDisposable
 {
     [Inject] BrandService brandService { get; set; }
 
@@ -66,6 +66,11 @@ public class _BrandsTable : ComponentHelper
     private async void LoadDataAfterChange()
     {
         await LoadData();
+    }
+
+    public void Dispose()
+    {
+        if (MainLayout != null) MainLayout.NotifyBrand -= LoadDataAfterChange;
     }
 
     protected override async Task LoadData()

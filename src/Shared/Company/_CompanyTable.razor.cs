@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace FiscalDrive.Shared.Company;
 
-public class _CompanyTable : ComponentHelper
+public class _CompanyTable : ComponentHelper, IDisposable
 {
     private BaseListModel<CompanyList> companyList = new BaseListModel<CompanyList>();
 
@@ -93,6 +93,10 @@ public class _CompanyTable : ComponentHelper
     private async void LoadDataAfterChange()
     {
         await LoadData();
+    }
+    public void Dispose()
+    {
+        if (MainLayout != null) MainLayout.NotifyCompany -= LoadDataAfterChange;
     }
     private void OpenCompanyModal(object user)
     {

@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace FiscalDrive.Shared.Drivers
 {
-    public class _DriversTable : FiscalDrive.Helpers.ComponentHelper
+    public class _DriversTable : FiscalDrive.Helpers.ComponentHelper, IDisposable
     {
 
         [Inject] DriversService driversService { get; set; }
@@ -190,6 +190,14 @@ namespace FiscalDrive.Shared.Drivers
             updCounts = true;
             await LoadData();
             updCounts = false;
+        }
+
+        public void Dispose()
+        {
+            if (MainLayout != null)
+            {
+                MainLayout.NotifyDrivers -= LoadDataAfterChange;
+            }
         }
 
         public async Task CompanyChanged(string selectedCompany)
