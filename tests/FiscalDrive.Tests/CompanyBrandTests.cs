@@ -76,8 +76,14 @@ public class CompanyBrandTests : AppTest
         app.WaitForAssertion(() => Assert.Equal(new[] { "306654321", "ООО Вектор", "Самарканд, ул. Регистан 5", "20" }, Inputs(app).Select(i => i.GetAttribute("value"))));
 
         Inputs(app)[1].Input("ООО Вектор Плюс");
+        // A click on the label, and the click that a browser then passes on to its input unless the label prevents it.
+        var label = app.Find(".my-modal .checkbox-label");
+        label.Click();
+        if (!label.HasAttribute("blazor:onclick:preventDefault"))
+            app.Find($"#{label.GetAttribute("for")}").Click();
         Press(app, "Сохранить");
         app.WaitForAssertion(() => Assert.Equal("ООО Вектор Плюс", Row(app, "306654321").Children[1].TextContent));
+        Assert.Equal("Неактивный", Row(app, "306654321").Children[4].TextContent);
 
         Do(app, () => Row(app, "306654321").DoubleClick());
         Press(app, "Удалить");
@@ -142,6 +148,24 @@ public class CompanyBrandTests : AppTest
         Do(app, () => Row(app, "Вектор Маркет").DoubleClick());
         Press(app, "Удалить");
         app.WaitForAssertion(() => Assert.Equal(new[] { "Ромашка Кафе" }, Column(app, 0)));
+    }
+
+    [Fact]
+    public void Each_checkbox_label_names_its_own_input()
+    {
+        var boxes = Render(builder =>
+        {
+            builder.OpenComponent<MyCheckBox>(0);
+            builder.AddAttribute(1, "Label", "Активный");
+            builder.CloseComponent();
+            builder.OpenComponent<MyCheckBox>(2);
+            builder.AddAttribute(3, "Label", "Активный");
+            builder.CloseComponent();
+        });
+
+        var ids = boxes.FindAll("input").Select(i => i.Id).ToArray();
+        Assert.Equal(ids, boxes.FindAll("label").Select(l => l.GetAttribute("for")));
+        Assert.NotEqual(ids[0], ids[1]);
     }
 
     [Fact]

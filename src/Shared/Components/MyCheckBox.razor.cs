@@ -22,6 +22,8 @@ namespace FiscalDrive.Shared.Components
         [Parameter]
         public EventCallback<bool> ValueChanged { get; set; }
 
+        private readonly string id = "myCheckbox" + Guid.NewGuid().ToString("N");
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
@@ -31,7 +33,7 @@ namespace FiscalDrive.Shared.Components
             builder.OpenElement(4, "input");
             builder.AddAttribute(5, "type", "checkbox");
             builder.AddAttribute(6, "class", "checkbox-input");
-            builder.AddAttribute(7, "id", "myCheckbox");
+            builder.AddAttribute(7, "id", id);
             builder.AddAttribute(8, "checked", Value);
             builder.AddAttribute(9, "value", BindConverter.FormatValue(Value, culture: null));
             builder.AddAttribute(10, "onchange", EventCallback.Factory.CreateBinder(this, (bool newValue) => Value = newValue, Value, culture: null));
@@ -40,9 +42,11 @@ namespace FiscalDrive.Shared.Components
             if (Label != null)
             {
                 builder.OpenElement(11, "label");
-                builder.AddAttribute(12, "for", "myCheckbox");
+                builder.AddAttribute(12, "for", id);
                 builder.AddAttribute(13, "class", "checkbox-label");
                 builder.AddAttribute(14, "style", "cursor:pointer;");
+                // The container toggles on the label's click; the label does not click the input too.
+                builder.AddEventPreventDefaultAttribute(20, "onclick", true);
                 builder.AddContent(15, Label);
                 builder.CloseElement();
             }
