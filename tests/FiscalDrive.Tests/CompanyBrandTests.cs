@@ -151,6 +151,21 @@ public class CompanyBrandTests : AppTest
     }
 
     [Fact]
+    public async Task The_brand_modal_given_its_brand_again_holds_that_brand_s_companies_once()
+    {
+        var app = await Open("/brands", 2);
+        Do(app, () => Row(app, "Вектор Маркет").DoubleClick());
+        app.WaitForAssertion(() => Assert.Equal(new[] { "ООО Вектор", "ИП Каримов" }, ChosenCompanies(app)));
+        ChooseCompany(app, "ООО Ромашка");
+
+        Get<NavigationManager>().NavigateTo("/brands");
+
+        app.WaitForAssertion(() => Assert.Equal(new[] { "ООО Вектор", "ИП Каримов" }, ChosenCompanies(app)));
+        Press(app, "Сохранить");
+        app.WaitForAssertion(() => Assert.Equal("ООО Вектор, ИП Каримов", Row(app, "Вектор Маркет").Children[2].TextContent));
+    }
+
+    [Fact]
     public void Each_checkbox_label_names_its_own_input()
     {
         var boxes = Render(builder =>

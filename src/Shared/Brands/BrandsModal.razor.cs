@@ -51,7 +51,7 @@ public class _BrandsModal : MyAllModalsHelper
         builder.AddAttribute(6, "Height", "90%");
         builder.AddAttribute(7, "LoaderStyle", "height:220px;");
         builder.AddAttribute(8, "FooterStyle", "padding:25px; height:70px;");
-        builder.AddAttribute(9, "OnClose", EventCallback.Factory.Create(this, () => { CloseModel(FromMyModal.AddNewUser, false); }));
+        builder.AddAttribute(9, "OnClose", EventCallback.Factory.Create(this, () => { CloseModel(FromMyModal.BrandModal, false); }));
         builder.AddAttribute(10, "Body", (RenderFragment)(body =>
         {
             body.OpenComponent<MyRow>(11);
@@ -177,8 +177,7 @@ public class _BrandsModal : MyAllModalsHelper
             request.driverTypeId = brand.driverTypeId;
             selectedDriverType = brand.driverTypeId ?? "RKEEPER";
             isUpdate = string.IsNullOrEmpty(brand.brandName) ? false : true;
-            if (request.inn == null)
-                request.inn = new List<string>() { };
+            request.inn = new List<string>() { };
 
             if (brand.companies?.Count() > 0)
             {
