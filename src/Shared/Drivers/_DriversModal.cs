@@ -386,7 +386,7 @@ namespace FiscalDrive.Shared.Drivers
             {
                 deleteLoading = true;
                 await driverService.DeleteDriver(request.id);
-                DeleteLoading = false;
+                deleteLoading = false;
 
                 await notification.Success("Успешный", 2.5);
                 CloseModel(FromMyModal.RegisterDriver, true);
@@ -673,7 +673,7 @@ namespace FiscalDrive.Shared.Drivers
                     if (registerRequest.guidConfirm != null && driver.FromTab == Tabs.Driver)
                     {
                         __builder3.OpenComponent<MyRow>(156);
-                        __builder3.AddAttribute(157, "Style", (string)("justify-content:end; flex:1; width:50% align-items:end;"));
+                        __builder3.AddAttribute(157, "Style", (string)("justify-content:end; flex:1; width:50%; align-items:end;"));
                         __builder3.AddAttribute(158, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
                         {
                             __builder4.OpenComponent<MyButton>(159);
