@@ -97,7 +97,7 @@ public class BrandService
     {
       response = new();
       BaseResponse<string> data = new();
-      response = await _httpService.Delete($"/brand/name/{brandName}", MyUrl.Url);
+      response = await _httpService.Delete($"/brand/name/{Uri.EscapeDataString(brandName)}", MyUrl.Url);
       return await ApiResponseHandler.HandleMyResponse<BaseResponse<string>>(response, data, navigation);
     }
     catch (Exception e)

@@ -114,7 +114,7 @@ namespace FiscalDrive.Shared.Drivers
             request.pageOffset = _pagination.pageOffset;
             request.pageSize = _pagination.pageSize;
             paginationChanged = true;
-            await GetDrivers("");
+            await GetDrivers(request.searchText);
 
             StateHasChanged();
         }
