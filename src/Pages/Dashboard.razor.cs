@@ -40,7 +40,7 @@ public partial class Dashboard : ComponentBase
             rowBuilder.AddAttribute(5, "ChildContent", (RenderFragment)(columnBuilder =>
             {
                 columnBuilder.OpenComponent<MyLabel>(6);
-                columnBuilder.AddAttribute(7, "Label", (object)"Всего драйверов");
+                columnBuilder.AddAttribute(7, "Label", "Всего драйверов");
                 columnBuilder.CloseComponent();
                 columnBuilder.AddMarkupContent(8, "\r\n        ");
                 columnBuilder.OpenComponent<MyChart>(9);
@@ -58,7 +58,7 @@ public partial class Dashboard : ComponentBase
             rowBuilder.AddAttribute(18, "ChildContent", (RenderFragment)(columnBuilder =>
             {
                 columnBuilder.OpenComponent<MyLabel>(19);
-                columnBuilder.AddAttribute(20, "Label", (object)"Статус драйверов");
+                columnBuilder.AddAttribute(20, "Label", "Статус драйверов");
                 columnBuilder.CloseComponent();
                 columnBuilder.AddMarkupContent(21, "\r\n        ");
                 columnBuilder.OpenComponent<MyChart>(22);
@@ -75,7 +75,7 @@ public partial class Dashboard : ComponentBase
             rowBuilder.AddAttribute(30, "ChildContent", (RenderFragment)(columnBuilder =>
             {
                 columnBuilder.OpenComponent<MyLabel>(31);
-                columnBuilder.AddAttribute(32, "Label", (object)"Тип драйверов");
+                columnBuilder.AddAttribute(32, "Label", "Тип драйверов");
                 columnBuilder.CloseComponent();
                 columnBuilder.AddMarkupContent(33, "\r\n        ");
                 columnBuilder.OpenComponent<MyChart>(34);

@@ -50,7 +50,7 @@ namespace FiscalDrive.Pages
             builder.CloseComponent();
             builder.OpenComponent<MyButton>(19);
             builder.AddAttribute(20, "Label", "Войти");
-            builder.AddAttribute(21, "Loading", (bool?)signingIn);
+            builder.AddAttribute(21, "Loading", signingIn);
             builder.AddAttribute(22, "OnClick", EventCallback.Factory.Create(this, SignIn));
             builder.CloseComponent();
             builder.CloseElement();

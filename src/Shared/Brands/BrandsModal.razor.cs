@@ -43,7 +43,7 @@ public class _BrandsModal : MyAllModalsHelper
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MyModal>(0);
-        builder.AddAttribute(1, "Title", (object)"Добавление новой бренд");
+        builder.AddAttribute(1, "Title", "Добавление новой бренд");
         builder.AddAttribute(2, "Visible", Visible);
         builder.AddAttribute(3, "Style", "padding:0px");
         builder.AddAttribute(4, "HeaderStyle", "margin:20px;");
@@ -87,7 +87,7 @@ public class _BrandsModal : MyAllModalsHelper
                         companies.AddAttribute(36, "isError", isInvalid[ValidationKeys.brandINN]);
                         companies.AddAttribute(37, "Placeholder", "Выберите компанию");
                         companies.AddAttribute(38, "SelectOptions", companyOptions);
-                        companies.AddAttribute(39, "OnInputt", EventCallback.Factory.Create<string>(this, new Func<string, Task>(GetCompanies)));
+                        companies.AddAttribute(39, "OnInputt", EventCallback.Factory.Create<string>(this, GetCompanies));
                         companies.AddAttribute(40, "FloatingDrop", true);
                         companies.AddAttribute(41, "DropHeight", "80%");
                         companies.AddAttribute(42, "Eleveation", false);
@@ -97,7 +97,7 @@ public class _BrandsModal : MyAllModalsHelper
                         companies.AddAttribute(46, "LabelStyle", "color:#000");
                         companies.AddAttribute(47, "Value", CompanyName);
                         companies.AddAttribute(48, "IconWrapperStyle", "margin:6px");
-                        companies.AddAttribute(49, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, new Action<string>(ComponaySelectionChanged)));
+                        companies.AddAttribute(49, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, ComponaySelectionChanged));
                         companies.AddAttribute(50, "Loading", CompanyDataloading);
                         companies.CloseComponent();
 
@@ -128,16 +128,16 @@ public class _BrandsModal : MyAllModalsHelper
                 buttons.AddAttribute(62, "Style", "flex:1");
                 buttons.AddAttribute(63, "HtmlType", "submit");
                 buttons.AddAttribute(64, "Label", "Сохранить");
-                buttons.AddAttribute(65, "OnClick", EventCallback.Factory.Create(this, new Func<Task>(Save)));
-                buttons.AddAttribute(66, "Loading", (object)(bool?)ConfirmLoading);
+                buttons.AddAttribute(65, "OnClick", EventCallback.Factory.Create(this, Save));
+                buttons.AddAttribute(66, "Loading", ConfirmLoading);
                 buttons.AddAttribute(67, "Disabled", DeleteLoading);
                 buttons.CloseComponent();
 
                 buttons.OpenComponent<MyButton>(69);
                 buttons.AddAttribute(70, "Style", "flex:1");
-                buttons.AddAttribute(71, "Type", (object)ButtonType.Red);
-                buttons.AddAttribute(72, "OnClick", EventCallback.Factory.Create(this, new Func<Task>(Delete)));
-                buttons.AddAttribute(73, "Loading", (object)(bool?)DeleteLoading);
+                buttons.AddAttribute(71, "Type", ButtonType.Red);
+                buttons.AddAttribute(72, "OnClick", EventCallback.Factory.Create(this, Delete));
+                buttons.AddAttribute(73, "Loading", DeleteLoading);
                 buttons.AddAttribute(74, "Disabled", ConfirmLoading);
                 buttons.AddAttribute(75, "Label", isUpdate ? "Удалить" : "Отмена");
                 buttons.CloseComponent();

@@ -24,7 +24,7 @@ public class _BrandsTable : ComponentHelper, IDisposable
         builder.AddAttribute(3, "PageCount", pageCount);
         builder.AddAttribute(4, "CurrentPage", currentPage);
         builder.AddAttribute(5, "PageSize", pageSize);
-        builder.AddAttribute(6, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, new Action<RequestPagination>(PaginationChanged)));
+        builder.AddAttribute(6, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, PaginationChanged));
         builder.AddAttribute(7, "isNoData", brandList?.List != null && brandList.List.Count == 0);
         builder.AddAttribute(8, "TableHeader", (RenderFragment)(header =>
         {
@@ -40,14 +40,14 @@ public class _BrandsTable : ComponentHelper, IDisposable
             foreach (var item in brandList?.List ?? new List<Brand>())
             {
                 data.OpenComponent<MyTableRow>(12);
-                data.AddAttribute(13, "Value", (object)item);
+                data.AddAttribute(13, "Value", item);
                 data.AddAttribute(14, "OnDoubleClick", EventCallback.Factory.Create<object>(this, brand => OpenMyModal(Models.Enums.FromMyModal.BrandModal, brand)));
                 data.AddAttribute(15, "RowContent", (RenderFragment)(row =>
                 {
                     foreach (var value in new[] { item.brandName, item.description, string.Join(", ", item.companies?.Select(c => c.companyName) ?? new List<string>()) })
                     {
                         row.OpenComponent<MyTableData>(16);
-                        row.AddAttribute(17, "Value", (object)value);
+                        row.AddAttribute(17, "Value", value);
                         row.CloseComponent();
                     }
                 }));

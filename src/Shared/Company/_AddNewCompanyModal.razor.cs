@@ -21,11 +21,11 @@ public class _AddNewCompanyModal : MyAllModalsHelper
     {
         builder.OpenComponent<MyModal>(0);
         builder.AddAttribute(1, "Visible", Visible);
-        builder.AddAttribute(2, "Title", (object)"Добавление новой компании");
+        builder.AddAttribute(2, "Title", "Добавление новой компании");
         builder.AddAttribute(3, "Style", "height:fit-content; padding:0px");
         builder.AddAttribute(4, "HeaderStyle", "margin:20px;");
         builder.AddAttribute(5, "FooterStyle", "padding:25px; height:70px;");
-        builder.AddAttribute(6, "OnClose", EventCallback.Factory.Create(this, new Action<object>(_ => CloseModel(FromMyModal.AddNewCompany, false))));
+        builder.AddAttribute(6, "OnClose", EventCallback.Factory.Create(this, _ => CloseModel(FromMyModal.AddNewCompany, false)));
         builder.AddAttribute(7, "Body", (RenderFragment)(body =>
         {
             body.OpenComponent<MyColumn>(8);
@@ -39,7 +39,7 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 content.AddAttribute(15, "isError", isInvalid[ValidationKeys.CompanyINN]);
                 content.AddAttribute(16, "ErrorText", isInvalid[ValidationKeys.CompanyINN] ? "ИНН должен состоять из 9 символов" : "");
                 content.AddAttribute(17, "Value", request.inn);
-                content.AddAttribute(18, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => request.inn = value)));
+                content.AddAttribute(18, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.inn = value));
                 content.CloseComponent();
 
                 content.OpenComponent<MyInput>(20);
@@ -48,7 +48,7 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 content.AddAttribute(23, "ErrorText", "Выберите другое имя");
                 content.AddAttribute(24, "isError", isInvalid[ValidationKeys.CompanyName]);
                 content.AddAttribute(25, "Value", request.companyName);
-                content.AddAttribute(26, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => request.companyName = value)));
+                content.AddAttribute(26, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.companyName = value));
                 content.CloseComponent();
 
                 content.OpenComponent<MyInput>(28);
@@ -56,7 +56,7 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 content.AddAttribute(30, "Label", "Адрес");
                 content.AddAttribute(31, "isError", isInvalid[ValidationKeys.CompanyAddress]);
                 content.AddAttribute(32, "Value", request.address);
-                content.AddAttribute(33, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => request.address = value)));
+                content.AddAttribute(33, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.address = value));
                 content.CloseComponent();
 
                 content.OpenComponent<MyInput>(35);
@@ -65,14 +65,14 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 content.AddAttribute(38, "HtmlType", HtmlType.Number);
                 content.AddAttribute(39, "isError", isInvalid[ValidationKeys.CompanytimeOffline]);
                 content.AddAttribute(40, "Value", timeOffline);
-                content.AddAttribute(41, "ValueChanged", EventCallback.Factory.Create<string>(this, new Action<string>(value => timeOffline = value)));
+                content.AddAttribute(41, "ValueChanged", EventCallback.Factory.Create<string>(this, value => timeOffline = value));
                 content.CloseComponent();
 
                 content.OpenComponent<MyCheckBox>(43);
                 content.AddAttribute(44, "MainWrapperStyle", "padding:0px 20px;");
-                content.AddAttribute(45, "Label", (object)"Активный");
+                content.AddAttribute(45, "Label", "Активный");
                 content.AddAttribute(46, "Value", request.enabled);
-                content.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(enebaledCompany)));
+                content.AddAttribute(47, "ValueChanged", EventCallback.Factory.Create<bool>(this, enebaledCompany));
                 content.CloseComponent();
             }));
             body.CloseComponent();
@@ -87,8 +87,8 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 buttons.AddAttribute(53, "Style", "flex:1");
                 buttons.AddAttribute(54, "HtmlType", "submit");
                 buttons.AddAttribute(55, "Label", "Сохранить");
-                buttons.AddAttribute(56, "OnClick", EventCallback.Factory.Create(this, new Func<Task>(PostNewCompany)));
-                buttons.AddAttribute(57, "Loading", (bool?)ConfirmLoading);
+                buttons.AddAttribute(56, "OnClick", EventCallback.Factory.Create(this, PostNewCompany));
+                buttons.AddAttribute(57, "Loading", ConfirmLoading);
                 buttons.AddAttribute(58, "Disabled", DeleteLoading);
                 buttons.CloseComponent();
 
@@ -96,8 +96,8 @@ public class _AddNewCompanyModal : MyAllModalsHelper
                 buttons.AddAttribute(61, "Style", "flex:1");
                 buttons.AddAttribute(62, "Type", ButtonType.Red);
                 buttons.AddAttribute(63, "HtmlType", "submit");
-                buttons.AddAttribute(64, "OnClick", EventCallback.Factory.Create(this, new Func<Task>(DeleteBtn)));
-                buttons.AddAttribute(65, "Loading", (bool?)DeleteLoading);
+                buttons.AddAttribute(64, "OnClick", EventCallback.Factory.Create(this, DeleteBtn));
+                buttons.AddAttribute(65, "Loading", DeleteLoading);
                 buttons.AddAttribute(66, "Label", request.id.HasValue ? "Удалить" : "Отмена");
                 buttons.AddAttribute(67, "Disabled", ConfirmLoading);
                 buttons.CloseComponent();

@@ -22,7 +22,7 @@ public class _CompanyTable : ComponentHelper, IDisposable
         builder.AddAttribute(3, "PageCount", pageCount);
         builder.AddAttribute(4, "CurrentPage", currentPage);
         builder.AddAttribute(5, "PageSize", pageSize);
-        builder.AddAttribute(6, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, new Action<RequestPagination>(PaginationChanged)));
+        builder.AddAttribute(6, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, PaginationChanged));
         builder.AddAttribute(7, "isNoData", companyList != null && companyList.List != null && companyList.List.Count == 0);
         builder.AddAttribute(8, "TableHeader", (RenderFragment)(header =>
         {
@@ -53,28 +53,28 @@ public class _CompanyTable : ComponentHelper, IDisposable
                 foreach (var item in companyList.List)
                 {
                     data.OpenComponent<MyTableRow>(24);
-                    data.AddAttribute(25, "Value", (object)item);
-                    data.AddAttribute(26, "OnDoubleClick", EventCallback.Factory.Create<object>(this, new Action<object>(OpenCompanyModal)));
+                    data.AddAttribute(25, "Value", item);
+                    data.AddAttribute(26, "OnDoubleClick", EventCallback.Factory.Create<object>(this, OpenCompanyModal));
                     data.AddAttribute(27, "RowContent", (RenderFragment)(row =>
                     {
                         row.OpenComponent<MyTableData>(28);
-                        row.AddAttribute(29, "Value", (object)item.inn);
+                        row.AddAttribute(29, "Value", item.inn);
                         row.CloseComponent();
 
                         row.OpenComponent<MyTableData>(31);
-                        row.AddAttribute(32, "Value", (object)item.companyName);
+                        row.AddAttribute(32, "Value", item.companyName);
                         row.CloseComponent();
 
                         row.OpenComponent<MyTableData>(34);
-                        row.AddAttribute(35, "Value", (object)item.address);
+                        row.AddAttribute(35, "Value", item.address);
                         row.CloseComponent();
 
                         row.OpenComponent<MyTableData>(37);
-                        row.AddAttribute(38, "Value", (object)item.timeOffline);
+                        row.AddAttribute(38, "Value", item.timeOffline);
                         row.CloseComponent();
 
                         row.OpenComponent<MyTableData>(40);
-                        row.AddAttribute(41, "Value", (object)item.driverState);
+                        row.AddAttribute(41, "Value", item.driverState);
                         row.CloseComponent();
                     }));
                     data.CloseComponent();

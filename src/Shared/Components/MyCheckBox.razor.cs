@@ -28,7 +28,7 @@ namespace FiscalDrive.Shared.Components
         {
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "checkbox-container");
-            builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ToogleCheckBox)));
+            builder.AddAttribute(2, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ToogleCheckBox));
             builder.AddAttribute(3, "style", MainWrapperStyle);
             builder.OpenElement(4, "input");
             builder.AddAttribute(5, "type", "checkbox");

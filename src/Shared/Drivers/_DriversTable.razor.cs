@@ -39,12 +39,12 @@ namespace FiscalDrive.Shared.Drivers
             builder.OpenComponent<MyTable>(0);
             builder.AddAttribute(1, "Loading", loading);
             builder.AddAttribute(2, "Scrollable", true);
-            builder.AddAttribute(3, "Total", (object)totalCount);
-            builder.AddAttribute(4, "CurrentPage", (object)currentPage);
+            builder.AddAttribute(3, "Total", totalCount);
+            builder.AddAttribute(4, "CurrentPage", currentPage);
             builder.AddAttribute(5, "isNoData", DriverList != null && DriverList.List != null && DriverList.List.Count == 0);
-            builder.AddAttribute(6, "PageCount", (object)pageCount);
-            builder.AddAttribute(7, "PageSize", (object)pageSize);
-            builder.AddAttribute(8, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, new Action<RequestPagination>(PaginationChanged)));
+            builder.AddAttribute(6, "PageCount", pageCount);
+            builder.AddAttribute(7, "PageSize", pageSize);
+            builder.AddAttribute(8, "OnPageChange", EventCallback.Factory.Create<RequestPagination>(this, PaginationChanged));
             builder.AddAttribute(9, "TableHeader", (RenderFragment)(header =>
             {
                 header.OpenComponent<MyTableHeader>(10);
@@ -103,54 +103,54 @@ namespace FiscalDrive.Shared.Drivers
                     foreach (var item in DriverList.List)
                     {
                         data.OpenComponent<MyTableRow>(54);
-                        data.AddAttribute(55, "Value", (object)item);
-                        data.AddAttribute(56, "OnDoubleClick", EventCallback.Factory.Create<object>(this, new Action<object>(OpenCompanyModal)));
+                        data.AddAttribute(55, "Value", item);
+                        data.AddAttribute(56, "OnDoubleClick", EventCallback.Factory.Create<object>(this, OpenCompanyModal));
                         data.AddAttribute(57, "Style", item.Rejected ? "background-color:silver;" : "");
                         data.AddAttribute(58, "RowContent", (RenderFragment)(row =>
                         {
                             row.OpenComponent<MyTableData>(59);
-                            row.AddAttribute(60, "Value", (object)item.Id);
+                            row.AddAttribute(60, "Value", item.Id);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(62);
-                            row.AddAttribute(63, "Value", (object)item.Inn);
+                            row.AddAttribute(63, "Value", item.Inn);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(65);
-                            row.AddAttribute(66, "Value", (object)item.Instime?.ToString("dd.MM.yyyy, HH:mm"));
+                            row.AddAttribute(66, "Value", item.Instime?.ToString("dd.MM.yyyy, HH:mm"));
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(68);
-                            row.AddAttribute(69, "Value", (object)item.LastRegTime?.ToString("dd.MM.yyyy, HH:mm"));
+                            row.AddAttribute(69, "Value", item.LastRegTime?.ToString("dd.MM.yyyy, HH:mm"));
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(71);
-                            row.AddAttribute(72, "Value", (object)item.TerminalId);
+                            row.AddAttribute(72, "Value", item.TerminalId);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(74);
-                            row.AddAttribute(75, "Value", (object)item.FiscalSn);
+                            row.AddAttribute(75, "Value", item.FiscalSn);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(77);
                             row.AddAttribute(78, "Style", "background-color:" + item.ZreportBackgroundColor + ";");
-                            row.AddAttribute(79, "Value", (object)item.ZreportCount);
+                            row.AddAttribute(79, "Value", item.ZreportCount);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(81);
                             row.AddAttribute(82, "Style", "background-color:" + item.ZreportBackgroundColor + ";");
-                            row.AddAttribute(83, "Value", (object)item.ZreportMaxCount);
+                            row.AddAttribute(83, "Value", item.ZreportMaxCount);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(85);
-                            row.AddAttribute(86, "Value", (object)item.DriverName);
+                            row.AddAttribute(86, "Value", item.DriverName);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(88);
-                            row.AddAttribute(89, "Value", (object)item.brandName);
+                            row.AddAttribute(89, "Value", item.brandName);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(91);
-                            row.AddAttribute(92, "Value", (object)item.TimeOffline);
+                            row.AddAttribute(92, "Value", item.TimeOffline);
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(94);
-                            row.AddAttribute(95, "Value", (object)(item.Enabled ? "Вкл" : "Выкл"));
+                            row.AddAttribute(95, "Value", item.Enabled ? "Вкл" : "Выкл");
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(97);
-                            row.AddAttribute(98, "Value", (object)(item.DriverType ?? ""));
+                            row.AddAttribute(98, "Value", item.DriverType ?? "");
                             row.CloseComponent();
                             row.OpenComponent<MyTableData>(100);
-                            row.AddAttribute(101, "Value", (object)item.InactiveDays);
+                            row.AddAttribute(101, "Value", item.InactiveDays);
                             row.CloseComponent();
                             if (ActiveTab == Tabs.AllDrivers)
                             {
@@ -160,8 +160,8 @@ namespace FiscalDrive.Shared.Drivers
                                 {
                                     cell.OpenComponent<MyFabButton>(105);
                                     cell.AddAttribute(106, "Icon", "imgs/swap.svg");
-                                    cell.AddAttribute(107, "CallBackData", (object)item);
-                                    cell.AddAttribute(108, "OnClick", EventCallback.Factory.Create<object>(this, new Action<object>(OpenReplaceModal)));
+                                    cell.AddAttribute(107, "CallBackData", item);
+                                    cell.AddAttribute(108, "OnClick", EventCallback.Factory.Create<object>(this, OpenReplaceModal));
                                     cell.CloseComponent();
                                 }));
                                 row.CloseComponent();
