@@ -419,280 +419,280 @@ namespace FiscalDrive.Shared.Drivers
             await JSRuntime.InvokeVoidAsync("copyToClipboard", value);
         }
 
-        protected override void BuildRenderTree(RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<MyModal>(0);
-            __builder.AddAttribute(1, "Visible", (bool)(Visible));
-            __builder.AddAttribute(2, "Style", (string)("padding:0px;"));
-            __builder.AddAttribute(3, "HeaderStyle", (string)($"height:auto; gap:10px; border-color:var(--gray); {(!string.IsNullOrEmpty(userName) || !string.IsNullOrEmpty(createDate) ? "border-bottom:1px solid;" : "")}"));
-            __builder.AddAttribute(4, "CloseIconStyle", (string)("margin:20px;"));
-            __builder.AddAttribute(5, "BodyStyle", (string)("padding:20px;"));
-            __builder.AddAttribute(6, "Loading", (bool)(onParamLoading));
-            __builder.AddAttribute(7, "Width", "80%");
-            __builder.AddAttribute(8, "Height", "90%");
-            __builder.AddAttribute(9, "FooterStyle", (string)("margin:0px 20px 20px;"));
-            __builder.AddAttribute(10, "OnClose", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Action<object>)((e) =>
+            builder.OpenComponent<MyModal>(0);
+            builder.AddAttribute(1, "Visible", Visible);
+            builder.AddAttribute(2, "Style", "padding:0px;");
+            builder.AddAttribute(3, "HeaderStyle", $"height:auto; gap:10px; border-color:var(--gray); {(!string.IsNullOrEmpty(userName) || !string.IsNullOrEmpty(createDate) ? "border-bottom:1px solid;" : "")}");
+            builder.AddAttribute(4, "CloseIconStyle", "margin:20px;");
+            builder.AddAttribute(5, "BodyStyle", "padding:20px;");
+            builder.AddAttribute(6, "Loading", onParamLoading);
+            builder.AddAttribute(7, "Width", "80%");
+            builder.AddAttribute(8, "Height", "90%");
+            builder.AddAttribute(9, "FooterStyle", "margin:0px 20px 20px;");
+            builder.AddAttribute(10, "OnClose", EventCallback.Factory.Create(this, e =>
             {
                 CloseModel(FromMyModal.RegisterDriver, false);
-            }))));
-            __builder.AddAttribute(11, "Header", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            }));
+            builder.AddAttribute(11, "Header", (RenderFragment)(header =>
             {
-                __builder2.OpenComponent<MyColumn>(12);
-                __builder2.AddAttribute(13, "Style", (string)("gap:10px; padding:20px 0px 0px 20px;"));
-                __builder2.AddAttribute(14, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                header.OpenComponent<MyColumn>(12);
+                header.AddAttribute(13, "Style", "gap:10px; padding:20px 0px 0px 20px;");
+                header.AddAttribute(14, "ChildContent", (RenderFragment)(column =>
                 {
-                    __builder3.OpenComponent<MyRow>(15);
-                    __builder3.AddAttribute(16, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    column.OpenComponent<MyRow>(15);
+                    column.AddAttribute(16, "ChildContent", (RenderFragment)(row =>
                     {
-                        __builder4.OpenComponent<MyLabel>(17);
-                        __builder4.AddAttribute(18, "Label", (object)("Менеджер драйвера"));
-                        __builder4.CloseComponent();
+                        row.OpenComponent<MyLabel>(17);
+                        row.AddAttribute(18, "Label", "Менеджер драйвера");
+                        row.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
-                    __builder3.AddMarkupContent(19, "\r\n            ");
-                    __builder3.OpenComponent<MyColumn>(20);
-                    __builder3.AddAttribute(21, "Style", (string)("padding-bottom:5px; gap:5px;"));
-                    __builder3.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    column.CloseComponent();
+                    column.AddMarkupContent(19, "\r\n            ");
+                    column.OpenComponent<MyColumn>(20);
+                    column.AddAttribute(21, "Style", "padding-bottom:5px; gap:5px;");
+                    column.AddAttribute(22, "ChildContent", (RenderFragment)(dates =>
                     {
-                        __builder4.OpenComponent<MyColumn>(23);
-                        __builder4.AddAttribute(24, "Style", (string)("flex:1; gap:4px;"));
-                        __builder4.AddAttribute(25, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
+                        dates.OpenComponent<MyColumn>(23);
+                        dates.AddAttribute(24, "Style", "flex:1; gap:4px;");
+                        dates.AddAttribute(25, "ChildContent", (RenderFragment)(created =>
                         {
                             if (!string.IsNullOrEmpty(userName))
                             {
-                                __builder5.OpenElement(26, "span");
-                                __builder5.AddAttribute(27, "class", "input-label");
-                                __builder5.AddMarkupContent(28, "Создал: ");
-                                __builder5.AddContent(29, userName);
-                                __builder5.CloseElement();
+                                created.OpenElement(26, "span");
+                                created.AddAttribute(27, "class", "input-label");
+                                created.AddMarkupContent(28, "Создал: ");
+                                created.AddContent(29, userName);
+                                created.CloseElement();
                             }
                             if (!string.IsNullOrEmpty(createDate))
                             {
-                                __builder5.OpenElement(30, "span");
-                                __builder5.AddAttribute(31, "class", "input-label");
-                                __builder5.AddMarkupContent(32, "Время создания: ");
-                                __builder5.AddContent(33, createDate);
-                                __builder5.CloseElement();
+                                created.OpenElement(30, "span");
+                                created.AddAttribute(31, "class", "input-label");
+                                created.AddMarkupContent(32, "Время создания: ");
+                                created.AddContent(33, createDate);
+                                created.CloseElement();
                             }
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(34, "\r\n                ");
-                        __builder4.OpenComponent<MyColumn>(35);
-                        __builder4.AddAttribute(36, "Style", (string)("flex:1; gap:4px"));
-                        __builder4.AddAttribute(37, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
+                        dates.CloseComponent();
+                        dates.AddMarkupContent(34, "\r\n                ");
+                        dates.OpenComponent<MyColumn>(35);
+                        dates.AddAttribute(36, "Style", "flex:1; gap:4px");
+                        dates.AddAttribute(37, "ChildContent", (RenderFragment)(updated =>
                         {
-                            __builder5.AddMarkupContent(38, "<span></span>");
+                            updated.AddMarkupContent(38, "<span></span>");
                             if (!string.IsNullOrEmpty(updDate))
                             {
-                                __builder5.OpenElement(39, "span");
-                                __builder5.AddAttribute(40, "class", "input-label");
-                                __builder5.AddMarkupContent(41, "Время последнего обновления: ");
-                                __builder5.AddContent(42, updDate);
-                                __builder5.CloseElement();
+                                updated.OpenElement(39, "span");
+                                updated.AddAttribute(40, "class", "input-label");
+                                updated.AddMarkupContent(41, "Время последнего обновления: ");
+                                updated.AddContent(42, updDate);
+                                updated.CloseElement();
                             }
                         }
                         ));
-                        __builder4.CloseComponent();
+                        dates.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
+                    column.CloseComponent();
                 }
                 ));
-                __builder2.CloseComponent();
+                header.CloseComponent();
             }
             ));
-            __builder.AddAttribute(43, "Body", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            builder.AddAttribute(43, "Body", (RenderFragment)(body =>
             {
-                __builder2.OpenComponent<MyRow>(44);
-                __builder2.AddAttribute(45, "Style", (string)("gap:30px; display: flex; height:100%; justify-content: center; align-items: flex-start;"));
-                __builder2.AddAttribute(46, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                body.OpenComponent<MyRow>(44);
+                body.AddAttribute(45, "Style", "gap:30px; display: flex; height:100%; justify-content: center; align-items: flex-start;");
+                body.AddAttribute(46, "ChildContent", (RenderFragment)(row =>
                 {
-                    __builder3.OpenComponent<MyColumn>(47);
-                    __builder3.AddAttribute(48, "Style", (string)("flex:1; gap:10px;"));
-                    __builder3.AddAttribute(49, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    row.OpenComponent<MyColumn>(47);
+                    row.AddAttribute(48, "Style", "flex:1; gap:10px;");
+                    row.AddAttribute(49, "ChildContent", (RenderFragment)(fields =>
                     {
-                        __builder4.OpenComponent<MyInput>(50);
-                        __builder4.AddAttribute(51, "Label", (object)("Имя драйвера"));
-                        __builder4.AddAttribute(52, "isError", (bool)(isInvalid[ValidationKeys.driverName]));
-                        __builder4.AddAttribute(53, "Value", (string)(request.driverName));
-                        __builder4.AddAttribute(54, "ValueChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => request.driverName = __value, request.driverName))));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(55, "\r\n                ");
-                        __builder4.OpenComponent<MyInput>(56);
-                        __builder4.AddAttribute(57, "Disabled", (bool)(true));
-                        __builder4.AddAttribute(58, "Label", (object)("ID терменала"));
-                        __builder4.AddAttribute(59, "isError", (bool)(isInvalid[ValidationKeys.driverTerminalID]));
-                        __builder4.AddAttribute(60, "OnContentClicked", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Func<object, System.Threading.Tasks.Task>)((e) =>
+                        fields.OpenComponent<MyInput>(50);
+                        fields.AddAttribute(51, "Label", "Имя драйвера");
+                        fields.AddAttribute(52, "isError", isInvalid[ValidationKeys.driverName]);
+                        fields.AddAttribute(53, "Value", request.driverName);
+                        fields.AddAttribute(54, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.driverName = value));
+                        fields.CloseComponent();
+                        fields.AddMarkupContent(55, "\r\n                ");
+                        fields.OpenComponent<MyInput>(56);
+                        fields.AddAttribute(57, "Disabled", true);
+                        fields.AddAttribute(58, "Label", "ID терменала");
+                        fields.AddAttribute(59, "isError", isInvalid[ValidationKeys.driverTerminalID]);
+                        fields.AddAttribute(60, "OnContentClicked", EventCallback.Factory.Create(this, e =>
                         {
                             return CopyToclipBoard(request.terminalId ?? string.Empty);
-                        }))));
-                        __builder4.AddAttribute(61, "Value", (string)(request.terminalId));
-                        __builder4.AddAttribute(62, "ValueChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => request.terminalId = __value, request.terminalId))));
-                        __builder4.CloseComponent();
+                        }));
+                        fields.AddAttribute(61, "Value", request.terminalId);
+                        fields.AddAttribute(62, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.terminalId = value));
+                        fields.CloseComponent();
                         if (request.driverType != "TERMINAL")
                         {
-                            __builder4.OpenComponent<MyInput>(63);
-                            __builder4.AddAttribute(64, "HtmlType", (FiscalDrive.Models.Enums.HtmlType)(HtmlType.Number));
-                            __builder4.AddAttribute(65, "Label", (object)("Фискальный серийный номер"));
-                            __builder4.AddAttribute(66, "ErrorText", (string)(!isUnique ? "Фискальный серийный номер должен быть уникальным." : ""));
-                            __builder4.AddAttribute(67, "isError", (bool)(isInvalid[ValidationKeys.driverFiscalSn] || !isUnique));
-                            __builder4.AddAttribute(68, "Value", (string)(request.fiscalSn));
-                            __builder4.AddAttribute(69, "ValueChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => request.fiscalSn = __value, request.fiscalSn))));
-                            __builder4.CloseComponent();
+                            fields.OpenComponent<MyInput>(63);
+                            fields.AddAttribute(64, "HtmlType", HtmlType.Number);
+                            fields.AddAttribute(65, "Label", "Фискальный серийный номер");
+                            fields.AddAttribute(66, "ErrorText", !isUnique ? "Фискальный серийный номер должен быть уникальным." : "");
+                            fields.AddAttribute(67, "isError", isInvalid[ValidationKeys.driverFiscalSn] || !isUnique);
+                            fields.AddAttribute(68, "Value", request.fiscalSn);
+                            fields.AddAttribute(69, "ValueChanged", EventCallback.Factory.Create<string>(this, value => request.fiscalSn = value));
+                            fields.CloseComponent();
                         }
                         if (request.driverType != "TERMINAL")
                         {
-                            __builder4.OpenComponent<MyInput>(70);
-                            __builder4.AddAttribute(71, "HtmlType", (FiscalDrive.Models.Enums.HtmlType)(HtmlType.Number));
-                            __builder4.AddAttribute(72, "Label", (object)("Время офлайн"));
-                            __builder4.AddAttribute(73, "Value", (string)(timeOffline));
-                            __builder4.AddAttribute(74, "ValueChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => timeOffline = __value, timeOffline))));
-                            __builder4.CloseComponent();
+                            fields.OpenComponent<MyInput>(70);
+                            fields.AddAttribute(71, "HtmlType", HtmlType.Number);
+                            fields.AddAttribute(72, "Label", "Время офлайн");
+                            fields.AddAttribute(73, "Value", timeOffline);
+                            fields.AddAttribute(74, "ValueChanged", EventCallback.Factory.Create<string>(this, value => timeOffline = value));
+                            fields.CloseComponent();
                         }
-                        __builder4.OpenComponent<FiscalDrive.Shared.Components.MySelect.MySelect>(75);
-                        __builder4.AddAttribute(76, "DefaultString", (object)((request.driverType ?? "Выберите тип драйвера")));
-                        __builder4.AddAttribute(77, "SelectOptions", (object)(driverTypeOptions));
-                        __builder4.AddAttribute(78, "SelectedValue", (string)(request.driverType));
-                        __builder4.AddAttribute(79, "SelectedOptionChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, DriverTypeChanged)));
-                        __builder4.AddAttribute(80, "Style", (string)("margin:0px;"));
-                        __builder4.AddAttribute(81, "Label", (object)("Тип драйвера"));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(82, "\r\n                ");
-                        __builder4.OpenComponent<MyCheckBox>(83);
-                        __builder4.AddAttribute(84, "Label", (object)("Активный"));
-                        __builder4.AddAttribute(85, "Value", (bool)(request.enabled));
-                        __builder4.AddAttribute(86, "ValueChanged", (Microsoft.AspNetCore.Components.EventCallback<bool>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, driverState)));
-                        __builder4.AddAttribute(87, "TickStyle", (string)("left:89%;"));
-                        __builder4.CloseComponent();
+                        fields.OpenComponent<FiscalDrive.Shared.Components.MySelect.MySelect>(75);
+                        fields.AddAttribute(76, "DefaultString", request.driverType ?? "Выберите тип драйвера");
+                        fields.AddAttribute(77, "SelectOptions", driverTypeOptions);
+                        fields.AddAttribute(78, "SelectedValue", request.driverType);
+                        fields.AddAttribute(79, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, DriverTypeChanged));
+                        fields.AddAttribute(80, "Style", "margin:0px;");
+                        fields.AddAttribute(81, "Label", "Тип драйвера");
+                        fields.CloseComponent();
+                        fields.AddMarkupContent(82, "\r\n                ");
+                        fields.OpenComponent<MyCheckBox>(83);
+                        fields.AddAttribute(84, "Label", "Активный");
+                        fields.AddAttribute(85, "Value", request.enabled);
+                        fields.AddAttribute(86, "ValueChanged", EventCallback.Factory.Create<bool>(this, driverState));
+                        fields.AddAttribute(87, "TickStyle", "left:89%;");
+                        fields.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
-                    __builder3.AddMarkupContent(88, "\r\n\r\n            ");
-                    __builder3.OpenComponent<MyColumn>(89);
-                    __builder3.AddAttribute(90, "Style", (string)("flex:1; gap:10px; height:100%; position:relative;"));
-                    __builder3.AddAttribute(91, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    row.CloseComponent();
+                    row.AddMarkupContent(88, "\r\n\r\n            ");
+                    row.OpenComponent<MyColumn>(89);
+                    row.AddAttribute(90, "Style", "flex:1; gap:10px; height:100%; position:relative;");
+                    row.AddAttribute(91, "ChildContent", (RenderFragment)(company =>
                     {
-                        __builder4.OpenComponent<FiscalDrive.Shared.MyInputSelect.MyInputSelect>(92);
-                        __builder4.AddAttribute(93, "Label", (object)("Компания"));
-                        __builder4.AddAttribute(94, "Placeholder", (object)("Выберите компанию"));
-                        __builder4.AddAttribute(95, "SelectOptions", (object)(selectOptions));
-                        __builder4.AddAttribute(96, "OnInputt", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, GetCompanies)));
-                        __builder4.AddAttribute(97, "Value", (string)(CompanyName));
-                        __builder4.AddAttribute(98, "FloatingDrop", (bool)(true));
-                        __builder4.AddAttribute(99, "DropHeight", (object)("80%"));
-                        __builder4.AddAttribute(100, "Eleveation", (bool)(false));
-                        __builder4.AddAttribute(101, "DropStyle", (object)("overflow:auto;"));
-                        __builder4.AddAttribute(102, "ParentNotRelative", (bool)(true));
-                        __builder4.AddAttribute(103, "IconWrapperStyle", (object)("margin:6px"));
-                        __builder4.AddAttribute(104, "SelectedOptionChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, ComponaySelectionChanged)));
-                        __builder4.AddAttribute(105, "Loading", (bool)(CompanyDataloading));
-                        __builder4.AddAttribute(106, "isError", (bool)(isInvalid[ValidationKeys.driverInn]));
-                        __builder4.CloseComponent();
+                        company.OpenComponent<FiscalDrive.Shared.MyInputSelect.MyInputSelect>(92);
+                        company.AddAttribute(93, "Label", "Компания");
+                        company.AddAttribute(94, "Placeholder", "Выберите компанию");
+                        company.AddAttribute(95, "SelectOptions", selectOptions);
+                        company.AddAttribute(96, "OnInputt", EventCallback.Factory.Create<string>(this, GetCompanies));
+                        company.AddAttribute(97, "Value", CompanyName);
+                        company.AddAttribute(98, "FloatingDrop", true);
+                        company.AddAttribute(99, "DropHeight", "80%");
+                        company.AddAttribute(100, "Eleveation", false);
+                        company.AddAttribute(101, "DropStyle", "overflow:auto;");
+                        company.AddAttribute(102, "ParentNotRelative", true);
+                        company.AddAttribute(103, "IconWrapperStyle", "margin:6px");
+                        company.AddAttribute(104, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, ComponaySelectionChanged));
+                        company.AddAttribute(105, "Loading", CompanyDataloading);
+                        company.AddAttribute(106, "isError", isInvalid[ValidationKeys.driverInn]);
+                        company.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
-                    __builder3.AddMarkupContent(107, "\r\n\r\n             ");
-                    __builder3.OpenComponent<MyColumn>(108);
-                    __builder3.AddAttribute(109, "Style", (string)("flex:1; gap:10px; height:100%; position:relative;"));
-                    __builder3.AddAttribute(110, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    row.CloseComponent();
+                    row.AddMarkupContent(107, "\r\n\r\n             ");
+                    row.OpenComponent<MyColumn>(108);
+                    row.AddAttribute(109, "Style", "flex:1; gap:10px; height:100%; position:relative;");
+                    row.AddAttribute(110, "ChildContent", (RenderFragment)(brand =>
                     {
                         if (request.inn != null && !string.IsNullOrEmpty(request.inn) && brandOptions.Count > 0)
                         {
-                            __builder4.OpenComponent<FiscalDrive.Shared.MyInputSelect.MyInputSelect>(111);
-                            __builder4.AddAttribute(112, "Label", (object)("Бренд"));
-                            __builder4.AddAttribute(113, "Placeholder", (object)("Выберите бренд"));
-                            __builder4.AddAttribute(114, "SelectOptions", (object)(brandOptions));
-                            __builder4.AddAttribute(115, "OnInputt", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, GetBrands)));
-                            __builder4.AddAttribute(116, "Value", (string)(BrandName));
-                            __builder4.AddAttribute(117, "FloatingDrop", (bool)(true));
-                            __builder4.AddAttribute(118, "DropHeight", (object)("80%"));
-                            __builder4.AddAttribute(119, "Eleveation", (bool)(false));
-                            __builder4.AddAttribute(120, "DropStyle", (object)("overflow:auto;"));
-                            __builder4.AddAttribute(121, "ParentNotRelative", (bool)(true));
-                            __builder4.AddAttribute(122, "IconWrapperStyle", (object)("margin:6px"));
-                            __builder4.AddAttribute(123, "SelectedOptionChanged", (Microsoft.AspNetCore.Components.EventCallback<string>)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, BrandSelectionChanged)));
-                            __builder4.AddAttribute(124, "Loading", (bool)(BrandLoading));
-                            __builder4.AddAttribute(125, "isError", (bool)(isInvalid[ValidationKeys.driverBrand]));
-                            __builder4.CloseComponent();
+                            brand.OpenComponent<FiscalDrive.Shared.MyInputSelect.MyInputSelect>(111);
+                            brand.AddAttribute(112, "Label", "Бренд");
+                            brand.AddAttribute(113, "Placeholder", "Выберите бренд");
+                            brand.AddAttribute(114, "SelectOptions", brandOptions);
+                            brand.AddAttribute(115, "OnInputt", EventCallback.Factory.Create<string>(this, GetBrands));
+                            brand.AddAttribute(116, "Value", BrandName);
+                            brand.AddAttribute(117, "FloatingDrop", true);
+                            brand.AddAttribute(118, "DropHeight", "80%");
+                            brand.AddAttribute(119, "Eleveation", false);
+                            brand.AddAttribute(120, "DropStyle", "overflow:auto;");
+                            brand.AddAttribute(121, "ParentNotRelative", true);
+                            brand.AddAttribute(122, "IconWrapperStyle", "margin:6px");
+                            brand.AddAttribute(123, "SelectedOptionChanged", EventCallback.Factory.Create<string>(this, BrandSelectionChanged));
+                            brand.AddAttribute(124, "Loading", BrandLoading);
+                            brand.AddAttribute(125, "isError", isInvalid[ValidationKeys.driverBrand]);
+                            brand.CloseComponent();
                         }
                     }
                     ));
-                    __builder3.CloseComponent();
+                    row.CloseComponent();
                 }
                 ));
-                __builder2.CloseComponent();
+                body.CloseComponent();
             }
             ));
-            __builder.AddAttribute(126, "Footer", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+            builder.AddAttribute(126, "Footer", (RenderFragment)(footer =>
             {
-                __builder2.OpenComponent<MyRow>(127);
-                __builder2.AddAttribute(128, "Style", (string)("width:100%"));
-                __builder2.AddAttribute(129, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                footer.OpenComponent<MyRow>(127);
+                footer.AddAttribute(128, "Style", "width:100%");
+                footer.AddAttribute(129, "ChildContent", (RenderFragment)(row =>
                 {
-                    __builder3.OpenComponent<MyRow>(130);
-                    __builder3.AddAttribute(131, "Style", (string)("justify-content:space-between; width:50%"));
-                    __builder3.AddAttribute(132, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                    row.OpenComponent<MyRow>(130);
+                    row.AddAttribute(131, "Style", "justify-content:space-between; width:50%");
+                    row.AddAttribute(132, "ChildContent", (RenderFragment)(buttons =>
                     {
-                        __builder4.OpenComponent<MyButton>(133);
-                        __builder4.AddAttribute(134, "Style", (string)("flex:1"));
-                        __builder4.AddAttribute(135, "Disabled", (bool)(deleteLoading || registerLoading));
-                        __builder4.AddAttribute(136, "Loading", (bool?)(saveLoading));
-                        __builder4.AddAttribute(137, "HtmlType", ("submit"));
-                        __builder4.AddAttribute(138, "Label", ("Сохранить"));
-                        __builder4.AddAttribute(139, "OnClick", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Func<System.Threading.Tasks.Task>)(() => SaveDriver()))));
-                        __builder4.CloseComponent();
+                        buttons.OpenComponent<MyButton>(133);
+                        buttons.AddAttribute(134, "Style", "flex:1");
+                        buttons.AddAttribute(135, "Disabled", deleteLoading || registerLoading);
+                        buttons.AddAttribute(136, "Loading", saveLoading);
+                        buttons.AddAttribute(137, "HtmlType", "submit");
+                        buttons.AddAttribute(138, "Label", "Сохранить");
+                        buttons.AddAttribute(139, "OnClick", EventCallback.Factory.Create(this, SaveDriver));
+                        buttons.CloseComponent();
                         if (driver.FromTab == Tabs.Driver && isAdmin)
                         {
-                            __builder4.OpenComponent<MyButton>(140);
-                            __builder4.AddAttribute(141, "Style", (string)("flex:1"));
-                            __builder4.AddAttribute(142, "Disabled", (bool)(saveLoading || registerLoading));
-                            __builder4.AddAttribute(143, "Loading", (bool?)(rejectLoading));
-                            __builder4.AddAttribute(144, "Type", ((ButtonType)(ButtonType.Red)));
-                            __builder4.AddAttribute(145, "HtmlType", ("submit"));
-                            __builder4.AddAttribute(146, "OnClick", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Func<System.Threading.Tasks.Task>)(() => Reject()))));
-                            __builder4.AddAttribute(147, "Label", (string)(rejectState == true ? "Подтверждать" : "Отклонять"));
-                            __builder4.CloseComponent();
+                            buttons.OpenComponent<MyButton>(140);
+                            buttons.AddAttribute(141, "Style", "flex:1");
+                            buttons.AddAttribute(142, "Disabled", saveLoading || registerLoading);
+                            buttons.AddAttribute(143, "Loading", rejectLoading);
+                            buttons.AddAttribute(144, "Type", ButtonType.Red);
+                            buttons.AddAttribute(145, "HtmlType", "submit");
+                            buttons.AddAttribute(146, "OnClick", EventCallback.Factory.Create(this, Reject));
+                            buttons.AddAttribute(147, "Label", rejectState == true ? "Подтверждать" : "Отклонять");
+                            buttons.CloseComponent();
                         }
                         if (driver.FromTab != Tabs.Company && driver.FromTab != Tabs.Driver)
                         {
-                            __builder4.OpenComponent<MyButton>(148);
-                            __builder4.AddAttribute(149, "Style", (string)("flex:1"));
-                            __builder4.AddAttribute(150, "Disabled", (bool)(saveLoading || registerLoading));
-                            __builder4.AddAttribute(151, "Loading", (bool?)(deleteLoading));
-                            __builder4.AddAttribute(152, "Type", ((ButtonType)(ButtonType.Red)));
-                            __builder4.AddAttribute(153, "HtmlType", ("submit"));
-                            __builder4.AddAttribute(154, "OnClick", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Func<System.Threading.Tasks.Task>)(() => Delete()))));
-                            __builder4.AddAttribute(155, "Label", ("Удалить"));
-                            __builder4.CloseComponent();
+                            buttons.OpenComponent<MyButton>(148);
+                            buttons.AddAttribute(149, "Style", "flex:1");
+                            buttons.AddAttribute(150, "Disabled", saveLoading || registerLoading);
+                            buttons.AddAttribute(151, "Loading", deleteLoading);
+                            buttons.AddAttribute(152, "Type", ButtonType.Red);
+                            buttons.AddAttribute(153, "HtmlType", "submit");
+                            buttons.AddAttribute(154, "OnClick", EventCallback.Factory.Create(this, Delete));
+                            buttons.AddAttribute(155, "Label", "Удалить");
+                            buttons.CloseComponent();
                         }
                     }
                     ));
-                    __builder3.CloseComponent();
+                    row.CloseComponent();
                     if (registerRequest.guidConfirm != null && driver.FromTab == Tabs.Driver)
                     {
-                        __builder3.OpenComponent<MyRow>(156);
-                        __builder3.AddAttribute(157, "Style", (string)("justify-content:end; flex:1; width:50%; align-items:end;"));
-                        __builder3.AddAttribute(158, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                        row.OpenComponent<MyRow>(156);
+                        row.AddAttribute(157, "Style", "justify-content:end; flex:1; width:50%; align-items:end;");
+                        row.AddAttribute(158, "ChildContent", (RenderFragment)(register =>
                         {
-                            __builder4.OpenComponent<MyButton>(159);
-                            __builder4.AddAttribute(160, "Disabled", (bool)(saveLoading || deleteLoading));
-                            __builder4.AddAttribute(161, "Loading", (bool?)(registerLoading));
-                            __builder4.AddAttribute(162, "OnClick", (Microsoft.AspNetCore.Components.EventCallback)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create((object)this, (System.Func<System.Threading.Tasks.Task>)(() => RegisterDriver()))));
-                            __builder4.AddAttribute(163, "HtmlType", ("submit"));
-                            __builder4.AddAttribute(164, "Label", ("За регистировать"));
-                            __builder4.CloseComponent();
+                            register.OpenComponent<MyButton>(159);
+                            register.AddAttribute(160, "Disabled", saveLoading || deleteLoading);
+                            register.AddAttribute(161, "Loading", registerLoading);
+                            register.AddAttribute(162, "OnClick", EventCallback.Factory.Create(this, RegisterDriver));
+                            register.AddAttribute(163, "HtmlType", "submit");
+                            register.AddAttribute(164, "Label", "За регистировать");
+                            register.CloseComponent();
                         }
                         ));
-                        __builder3.CloseComponent();
+                        row.CloseComponent();
                     }
                 }
                 ));
-                __builder2.CloseComponent();
+                footer.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
     }
 }
