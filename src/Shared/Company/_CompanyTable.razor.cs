@@ -98,9 +98,9 @@ public class _CompanyTable : ComponentHelper, IDisposable
     {
         if (MainLayout != null) MainLayout.NotifyCompany -= LoadDataAfterChange;
     }
-    private void OpenCompanyModal(object user)
+    private void OpenCompanyModal(object company)
     {
-        OpenMyModal(FiscalDrive.Models.Enums.FromMyModal.AddNewCompany,user);
+        OpenMyModal(FiscalDrive.Models.Enums.FromMyModal.AddNewCompany,company);
     }
     protected override async Task LoadData()
     {

@@ -104,7 +104,7 @@ namespace FiscalDrive.Shared.Drivers
                     {
                         data.OpenComponent<MyTableRow>(54);
                         data.AddAttribute(55, "Value", item);
-                        data.AddAttribute(56, "OnDoubleClick", EventCallback.Factory.Create<object>(this, OpenCompanyModal));
+                        data.AddAttribute(56, "OnDoubleClick", EventCallback.Factory.Create<object>(this, OpenDriverModal));
                         data.AddAttribute(57, "Style", item.Rejected ? "background-color:silver;" : "");
                         data.AddAttribute(58, "RowContent", (RenderFragment)(row =>
                         {
@@ -253,14 +253,14 @@ namespace FiscalDrive.Shared.Drivers
 
 
 
-        private void OpenCompanyModal(object user)
+        private void OpenDriverModal(object driver)
         {
-            OpenMyModal(FromMyModal.RegisterDriver, user);
+            OpenMyModal(FromMyModal.RegisterDriver, driver);
         }
 
-        private void OpenReplaceModal(object user)
+        private void OpenReplaceModal(object driver)
         {
-            OpenMyModal(FromMyModal.ReplaceDriver, user);
+            OpenMyModal(FromMyModal.ReplaceDriver, driver);
         }
 
        
