@@ -214,9 +214,9 @@ namespace FiscalDrive.Shared.Drivers
         {
             var value = (key as string) ?? "";
             CompanyName = selectOptions.FirstOrDefault(f => f.Key == key)?.Value?.ToString() ?? "";
-            var temp = request.inn == value;
+            var sameCompany = request.inn == value;
             request.inn = value;
-            if (!temp)
+            if (!sameCompany)
             {
                 request.brandName = null;
                 BrandName = "";
@@ -292,10 +292,10 @@ namespace FiscalDrive.Shared.Drivers
 
                     if (Brands != null && Brands.List != null)
                     {
-                        brandOptions = Brands.List.Select(company => new SelectOptions()
+                        brandOptions = Brands.List.Select(brand => new SelectOptions()
                         {
-                            Key = company.brandName,
-                            Value = company.brandName
+                            Key = brand.brandName,
+                            Value = brand.brandName
                         }).Where(w => w.Value != null && w.Value.ToString().Contains(searchText)).ToList();
                     }
 
